@@ -1,0 +1,41 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BonusInvincibility : MonoBehaviour
+{
+    private ParticleSystem myParticle;
+    private AudioSource myAudioSource;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        myParticle = GetComponentInChildren<ParticleSystem>();
+        myAudioSource = GetComponent<AudioSource>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    void OnTriggerEnter(Collider other){
+        if(other.gameObject.tag == "Player"){
+            myParticle.Play();
+
+            gameObject.GetComponentInChildren<MeshRenderer>().enabled = false;
+            StartCoroutine("deleteObject");
+            if(other.gameObject.GetComponent<BonusManager>()!=null){
+                other.gameObject.GetComponent<BonusManager>().invincible();
+            }
+
+            myAudioSource.Play();
+        }
+    }
+
+    private IEnumerator deleteObject(){
+        yield return new WaitForSeconds(2.0f);
+        Destroy(gameObject);
+    }
+}
