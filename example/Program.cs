@@ -95,7 +95,7 @@ public static class Game
         }
         var audio = player.GetComponent<AudioSource>();
         if (audio.isPlaying) line += $" | sound {audio.clip.name}";
-        audio.isPlaying = false;
+        audio.isPlaying = false; // shown once, as heard
         if (player.GetComponentInChildren<ParticleSystem>().isPlaying) line += " | particles";
         foreach (var bonus in new[] { "Invincibility", "Jumper" })
         {
