@@ -275,10 +275,14 @@ namespace UnityEngine
             Call("Update");
             foreach (var coroutine in coroutines.ToList())
             {
-                if (coroutine.owner.gameObject.destroyed || Time.time >= coroutine.resumeAt)
+                if (coroutine.owner.gameObject.destroyed)
                 {
                     coroutines.Remove(coroutine);
-                    if (!coroutine.owner.gameObject.destroyed) Resume(coroutine.owner, coroutine.routine);
+                }
+                else if (Time.time >= coroutine.resumeAt)
+                {
+                    coroutines.Remove(coroutine);
+                    Resume(coroutine.owner, coroutine.routine);
                 }
             }
             Call("LateUpdate");
@@ -329,8 +333,9 @@ namespace UnityEngine
                 float bottom = box?.min.y ?? 0;
                 body.velocity += Vector3.up * (Gravity * Time.deltaTime);
                 body.transform.position += body.velocity * Time.deltaTime;
+                if (box == null) continue;
                 // A body that falls onto a solid box without a rigidbody stops on its top.
-                foreach (var ground in boxes.Where(b => box != null && !b.isTrigger && b.GetComponent<Rigidbody>() == null))
+                foreach (var ground in boxes.Where(b => !b.isTrigger && b.GetComponent<Rigidbody>() == null))
                 {
                     float top = ground.max.y;
                     if (bottom >= top - Touch && box.min.y < top && Overlap(box, ground))
